@@ -522,7 +522,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             {
                 // The log text reads ex.InnerException.Message, so an exception without an inner
                 // exception throws again from inside this catch block.
-                EvnoTia.Common.ErrorLog.LogError("Error in GetEmployees: " + ex.Message + "  " + ex.InnerException.Message);
+                AccountRightDBErrorLog.LogError("Error in GetEmployees: " + ex.Message + "  " + ex.InnerException.Message);
             }
             return retval;
         }
@@ -562,7 +562,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             }
             catch(Exception ex)
             {
-                EvnoTia.Common.ErrorLog.LogError("Error in GetSuppliers: " + ex.Message + "  " + ex.InnerException.Message);
+                AccountRightDBErrorLog.LogError("Error in GetSuppliers: " + ex.Message + "  " + ex.InnerException.Message);
             }
             return retval;
         }
@@ -795,7 +795,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             }
             catch(Exception ex)
             {
-                EvnoTia.Common.ErrorLog.LogError("Error in GetPurchaseOrders: " + ex.Message + "  " + ex.InnerException.Message);
+                AccountRightDBErrorLog.LogError("Error in GetPurchaseOrders: " + ex.Message + "  " + ex.InnerException.Message);
             }
             return retval;
         }
@@ -835,7 +835,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             }
             catch(Exception ex)
             {
-                EvnoTia.Common.ErrorLog.LogError("Error in GetPurchaseBills: " + ex.Message + "  " + ex.InnerException.Message);
+                AccountRightDBErrorLog.LogError("Error in GetPurchaseBills: " + ex.Message + "  " + ex.InnerException.Message);
             }
             return retval;
         }
@@ -879,7 +879,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             }
             catch(Exception ex)
             {
-                EvnoTia.Common.ErrorLog.LogError("Error in GetItemPurchaseOrders: " + ex.Message + "  " + ex.InnerException.Message);
+                AccountRightDBErrorLog.LogError("Error in GetItemPurchaseOrders: " + ex.Message + "  " + ex.InnerException.Message);
             }
             return retval;
         }
@@ -951,7 +951,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             }
             catch(Exception ex)
             {
-                EvnoTia.Common.ErrorLog.LogError("Error in GetItemBills: " + ex.Message + "  " + ex.InnerException.Message);
+                AccountRightDBErrorLog.LogError("Error in GetItemBills: " + ex.Message + "  " + ex.InnerException.Message);
             }
             return retval;
         }
@@ -1159,7 +1159,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             }
             catch (Exception ex)
             {
-                EvnoTia.Common.ErrorLog.LogError("Error in GetInvoices: " + ex.Message + "  " + ex.InnerException.Message);
+                AccountRightDBErrorLog.LogError("Error in GetInvoices: " + ex.Message + "  " + ex.InnerException.Message);
             }
             return retval;
         }
@@ -1283,7 +1283,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             }
             catch (Exception ex)
             {
-                EvnoTia.Common.ErrorLog.LogError("Error in GetCustomerPayments: " + ex.Message + "  " + ex.InnerException.Message);
+                AccountRightDBErrorLog.LogError("Error in GetCustomerPayments: " + ex.Message + "  " + ex.InnerException.Message);
             }
             return retval;
         }
