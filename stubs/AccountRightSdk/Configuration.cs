@@ -7,31 +7,20 @@ namespace MYOB.AccountRight.SDK
     public interface IApiConfiguration
     {
         string ApiBaseUrl { get; }
-        string ClientId { get; }
-        string ClientSecret { get; }
-        string RedirectUrl { get; }
     }
 
     public class ApiConfiguration : IApiConfiguration
     {
         public string ApiBaseUrl { get; private set; }
-        public string ClientId { get; private set; }
-        public string ClientSecret { get; private set; }
-        public string RedirectUrl { get; private set; }
 
         public ApiConfiguration(string apiBaseUrl)
         {
             ApiBaseUrl = apiBaseUrl;
         }
 
-        /// <summary>The last argument is taken and ignored by this stand-in.</summary>
+        /// <summary>Only the address is kept: the sign-in stand-in needs none of the others.</summary>
         public ApiConfiguration(string clientId, string clientSecret, string redirectUrl, string apiBaseUrl, bool ignored)
-            : this(apiBaseUrl)
-        {
-            ClientId = clientId;
-            ClientSecret = clientSecret;
-            RedirectUrl = redirectUrl;
-        }
+            : this(apiBaseUrl) { }
     }
 
     public interface ICompanyFileCredentials
@@ -60,7 +49,6 @@ namespace MYOB.AccountRight.SDK
     public class OAuthTokens
     {
         public string AccessToken { get; set; }
-        public string RefreshToken { get; set; }
         public DateTime ExpiresAt { get; set; }
 
         public bool HasExpired

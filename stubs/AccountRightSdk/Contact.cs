@@ -7,13 +7,11 @@ namespace MYOB.AccountRight.SDK.Contracts.Version2.Contact
 {
     public class Customer : BaseEntity
     {
-        public string CompanyName { get; set; }
     }
 
     public class Employee : BaseEntity
     {
         public string FirstName { get; set; }
-        public string LastName { get; set; }
     }
 
     public class Supplier : BaseEntity

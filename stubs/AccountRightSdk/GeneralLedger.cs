@@ -13,7 +13,6 @@ namespace MYOB.AccountRight.SDK.Contracts.Version2.GeneralLedger
     public class Job : BaseEntity
     {
         public string Number { get; set; }
-        public string Name { get; set; }
     }
 
     public class TaxCode : BaseEntity
@@ -23,7 +22,6 @@ namespace MYOB.AccountRight.SDK.Contracts.Version2.GeneralLedger
 
     public class LinkedAccount : BaseEntity
     {
-        public string Description { get; set; }
     }
 }
 

@@ -13,12 +13,10 @@ namespace MYOBApi.CSharp.Helpers
 
     public static class OAuthLogin
     {
-        public const string AuthorisationCode = "stand-in-authorisation-code";
-
         /// <summary>Shows no sign-in window and answers with a fixed code.</summary>
         public static string GetAuthorizationCode(IApiConfiguration configuration)
         {
-            return AuthorisationCode;
+            return "stand-in-authorisation-code";
         }
     }
 
@@ -32,7 +30,6 @@ namespace MYOBApi.CSharp.Helpers
             return new OAuthTokens
             {
                 AccessToken = "access-" + code,
-                RefreshToken = "refresh-" + code,
                 ExpiresAt = DateTime.Now.AddMinutes(20)
             };
         }

@@ -7,12 +7,10 @@ namespace MYOB.AccountRight.SDK.Contracts.Version2.Purchase
 {
     public class PurchaseOrder : BaseEntity
     {
-        public string Number { get; set; }
     }
 
     public class Bill : BaseEntity
     {
-        public string Number { get; set; }
     }
 
     public class ItemPurchaseOrder : BaseEntity

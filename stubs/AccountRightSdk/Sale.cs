@@ -9,7 +9,6 @@ namespace MYOB.AccountRight.SDK.Contracts.Version2.Sale
     public class Invoice : BaseEntity
     {
         public string Number { get; set; }
-        public DateTime Date { get; set; }
     }
 
     public class ItemInvoice : BaseEntity
