@@ -288,6 +288,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             // count is derived.
             if (items.Count == null) return retval;
             foreach (var oItem in items.Items) retval.Add(oItem);
+            HandleItemsReceived(items);
             // Progress position counts completed pages: 1 after the first page, then page-1 inside
             // the loop.
             if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting items from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages,1), lTotalPages, 1))
@@ -298,6 +299,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 uriFilter = string.Format("?$filter=IsActive eq true&$top={0}&$skip={1}", pageSize, pageSize*(page-1));
                 items = itemService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 foreach (var oItem in items.Items) retval.Add(oItem);
+                HandleItemsReceived(items);
                 if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting items from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page-1), lTotalPages, page-1))
                     return null;
             }
@@ -638,10 +640,9 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             LinkedAccountService taxCodeService = new LinkedAccountService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService);
             string uriFilter = string.Format("$filter=Description eq '{0}'", (LinkedAccountDesc ?? "").Replace("'", "''"));
             PagedCollection<LinkedAccount> linkedAccounts = taxCodeService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
-            // Only a null count yields null. A zero count with an empty Items list would fail when
-            // reading Items[0].
+            // A null count or an empty page yields null.
             if (linkedAccounts.Count == null) return null;
-            return linkedAccounts.Items[0];
+            return linkedAccounts.Items.FirstOrDefault();
         }
         
         /// <summary>
@@ -747,15 +748,15 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
         }
 
         /// <summary>
-        /// True whenever the server returns a count, even one of zero. Only a null count is read as
-        /// not existing.
+        /// True when the server counts an item invoice with that number; a null or zero count is read
+        /// as not existing.
         /// </summary>
         public bool ItemInvoiceExistsByInvoiceNumber(string InvoiceNumber)
         {
             ItemInvoiceService itemInvoiceService = new ItemInvoiceService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService);
             string uriFilter = string.Format("$filter=Number eq '{0}'", (InvoiceNumber ?? "").Replace("'", "''"));
             PagedCollection<ItemInvoice> itemInvoices = itemInvoiceService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
-            if (itemInvoices.Count == null) return false;
+            if ((itemInvoices.Count ?? 0) == 0) return false;
             else return true;
         }
 
@@ -1008,8 +1009,8 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
         }
 
         /// <summary>
-        /// Looks up one item by UID with an OData guid literal. Returns null when there is no count
-        /// or on any error, which goes to the general error handler.
+        /// Looks up one item by UID with an OData guid literal. Returns null when there is no such
+        /// item, or on any error, which goes to the general error handler.
         /// </summary>
         public Item GetItemByUID(Guid ItemUID)
         {
@@ -1019,7 +1020,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 string uriFilter = string.Format("$filter=UID eq guid'{0}'", ItemUID);
                 PagedCollection<Item> items = itemService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 if (items.Count == null) return null;
-                return items.Items[0];
+                return items.Items.FirstOrDefault();
             }
             catch (ApiCommunicationException ex)
             {
@@ -1044,7 +1045,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 string uriFilter = string.Format("$filter=UID eq guid'{0}'", SupplierUID);
                 PagedCollection<Supplier> suppliers = supplierService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 if (suppliers.Count == null) return null;
-                return suppliers.Items[0];
+                return suppliers.Items.FirstOrDefault();
             }
             catch (ApiCommunicationException ex)
             {
@@ -1069,7 +1070,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 string uriFilter = string.Format("$filter=UID eq guid'{0}'", TaxCodeUID);
                 PagedCollection<TaxCode> taxCodes = customerService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 if (taxCodes.Count == null) return null;
-                return taxCodes.Items[0];
+                return taxCodes.Items.FirstOrDefault();
             }
             catch (ApiCommunicationException ex)
             {
@@ -1094,7 +1095,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 string uriFilter = string.Format("$filter=UID eq guid'{0}'", EmployeeUID);
                 PagedCollection<Employee> Employees = customerService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 if (Employees.Count == null) return null;
-                return Employees.Items[0];
+                return Employees.Items.FirstOrDefault();
             }
             catch (ApiCommunicationException ex)
             {
@@ -1175,7 +1176,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 string uriFilter = string.Format("$filter=UID eq guid'{0}'", invoiceUID);
                 PagedCollection<Invoice> invoices = invoiceService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 if (invoices.Count == null) return null;
-                return invoices.Items[0];
+                return invoices.Items.FirstOrDefault();
             }
             catch (ApiCommunicationException ex)
             {
@@ -1200,7 +1201,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 string uriFilter = string.Format("$filter=UID eq guid'{0}'", ItemInvoiceUID);
                 PagedCollection<ItemInvoice> itemInvoices = itemInvoiceService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 if (itemInvoices.Count == null) return null;
-                return itemInvoices.Items[0];
+                return itemInvoices.Items.FirstOrDefault();
             }
             catch (ApiCommunicationException ex)
             {
@@ -1225,7 +1226,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 string uriFilter = string.Format("$filter=UID eq guid'{0}'", orderUID);
                 PagedCollection<Order> orders = orderService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 if (orders.Count == null) return null;
-                return orders.Items[0];
+                return orders.Items.FirstOrDefault();
             }
             catch (ApiCommunicationException ex)
             {

@@ -28,9 +28,25 @@ namespace AccountRightDBLib.Tests
         }
 
         [Fact]
-        public void ItemInvoiceNumberExists()
+        public void AbsentRecordsGiveNullWithoutAnError()
+        {
+            Guid absent = Guid.NewGuid();
+            Assert.Null(db.GetItemByUID(absent));
+            Assert.Null(db.GetSupplierByUID(absent));
+            Assert.Null(db.GetTaxCodeByUID(absent));
+            Assert.Null(db.GetEmployeeByUID(absent));
+            Assert.Null(db.GetInvoiceByUID(absent));
+            Assert.Null(db.GetItemInvoiceByUID(absent));
+            Assert.Null(db.GetOrderByUID(absent));
+            Assert.Null(db.GetLinkedAccountNameByDescription("No such link"));
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void ItemInvoiceNumberExistsOnlyWhenAnInvoiceHasIt()
         {
             Assert.True(db.ItemInvoiceExistsByInvoiceNumber("00000103"));
+            Assert.False(db.ItemInvoiceExistsByInvoiceNumber("00000999"));
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using EvnoTia.ARScan.Data.AccountRightDBLib;
@@ -93,11 +94,13 @@ namespace AccountRightDBLib.Tests
         }
 
         [Fact]
-        public void ItemsAreReadPageByPageWithProgress()
+        public void ItemsAreReadAndHandedOnPageByPageWithProgress()
         {
+            List<string> events = new List<string>();
+            db.HandleItemsReceived += page => events.Add("Page of " + page.Items.Length);
+            db.ReportProgress += p => events.Add(p.Status + " " + p.Max + "/" + p.Pos);
             Assert.Equal(Enumerable.Range(1, 1001).Select(n => "N" + n), db.GetItems().Select(i => i.Number));
-            Assert.Equal("Started 1/0, Progress 2/1, Progress 2/1, Completed 2/2",
-                string.Join(", ", progress.Select(p => p.Status + " " + p.Max + "/" + p.Pos)));
+            Assert.Equal("Started 1/0, Page of 1000, Progress 2/1, Page of 1, Progress 2/1, Completed 2/2", string.Join(", ", events));
         }
     }
 }
