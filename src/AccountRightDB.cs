@@ -281,15 +281,11 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             string uriFilter = string.Format("?$filter=IsActive eq true&$top={0}&$skip={1}", pageSize, 0);
             PagedCollection<Item> items = itemService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
             // Calculate the total pages
-            lTotalPages = (int)Math.Ceiling(items.Count.Value / (double)pageSize);
-            // Items.Count is already dereferenced with .Value on the line above, so this null
-            // check cannot stop a null Count from throwing; here it only decides whether an empty
-            // result returns early. In the other readers the null check comes before the page
-            // count is derived.
             if (items.Count == null) return retval;
+            lTotalPages = (int)Math.Ceiling(items.Count.Value / (double)pageSize);
             foreach (var oItem in items.Items) retval.Add(oItem);
             HandleItemsReceived(items);
-            // Progress position counts completed pages: 1 after the first page, then page-1 inside
+            // Progress position counts completed pages: 1 after the first page, then page inside
             // the loop.
             if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting items from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages,1), lTotalPages, 1))
                 return null;
@@ -300,7 +296,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 items = itemService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 foreach (var oItem in items.Items) retval.Add(oItem);
                 HandleItemsReceived(items);
-                if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting items from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page-1), lTotalPages, page-1))
+                if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting items from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page), lTotalPages, page))
                     return null;
             }
             // Both branches return the list, so a cancel on the final Completed report has no
@@ -312,7 +308,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
 
         /// <summary>
         /// Reads every active account in pages of 500. The null and cancel rules are the same as
-        /// GetItems, including Count.Value being read before the null check.
+        /// GetItems.
         /// </summary>
         public List<MYOB.AccountRight.SDK.Contracts.Version2.GeneralLedger.Account> GetAccounts()
         {
@@ -324,8 +320,8 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             string uriFilter = string.Format("?$filter=IsActive eq true&$top={0}&$skip={1}", pageSize, 0);
             PagedCollection<Account> accounts = accountService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
             // Calculate the total pages
-            lTotalPages = (int)Math.Ceiling(accounts.Count.Value / (double)pageSize);
             if (accounts.Count == null) return retval;
+            lTotalPages = (int)Math.Ceiling(accounts.Count.Value / (double)pageSize);
             foreach (var oItem in accounts.Items) retval.Add(oItem);
             if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting accounts from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages,1), lTotalPages, 1))
                 return null;
@@ -335,7 +331,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 uriFilter = string.Format("?$filter=IsActive eq true&$top={0}&$skip={1}", pageSize, pageSize * (page-1));
                 accounts = accountService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 foreach (var oItem in accounts.Items) retval.Add(oItem);
-                if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting accounts from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page-1), lTotalPages, page-1))
+                if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting accounts from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page), lTotalPages, page))
                     return null;
             }
             if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Completed, "Getting accounts from AccountRight ...", retval.Count + " Accounts read ok. ", lTotalPages, lTotalPages))
@@ -378,7 +374,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 else uriFilter = string.Format("?$filter=IsActive eq true and IsHeader eq false&$top={0}&$skip={1}", pageSize, pageSize * (page-1));
                 jobs = jobService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 foreach (var oItem in jobs.Items) retval.Add(oItem);
-                if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting jobs from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page-1), lTotalPages, page-1))
+                if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting jobs from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page), lTotalPages, page))
                     return null;
             }
             if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Completed, "Getting jobs from AccountRight ...", retval.Count + " Jobs read ok. ", lTotalPages, lTotalPages))
@@ -411,7 +407,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 uriFilter = string.Format("?$filter=IsActive eq true&$top={0}&$skip={1}", pageSize, pageSize * (page-1));
                 customers = customerService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 foreach (var oItem in customers.Items) retval.Add(oItem);
-                if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting customers from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page-1), lTotalPages, page-1))
+                if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting customers from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page), lTotalPages, page))
                     return null;
             }
             if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Completed, "Getting customers from AccountRight ...", retval.Count + " Customers read ok. ", lTotalPages, lTotalPages))
@@ -444,7 +440,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 uriFilter = string.Format("$top={0}&$skip={1}", pageSize, pageSize * (page-1));
                 itemPriceMatrices = ItemPriceMatrixService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 foreach (var oItem in itemPriceMatrices.Items) retval.Add(oItem);
-                if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting item price matrix from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page-1), lTotalPages, page-1))
+                if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting item price matrix from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page), lTotalPages, page))
                     return null;
             }
             if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Completed, "Getting item price matrix from AccountRight ...", retval.Count + " ItemPriceMatrix read ok. ", lTotalPages, lTotalPages))
@@ -477,7 +473,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 uriFilter = string.Format("$top={0}&$skip={1}", pageSize, pageSize * (page-1));
                 taxCodes = TaxCodeService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 foreach (var oItem in taxCodes.Items) retval.Add(oItem);
-                if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting tax codes from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page-1), lTotalPages, page-1))
+                if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting tax codes from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page), lTotalPages, page))
                     return null;
             }
             if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Completed, "Getting tax codes from AccountRight ...", retval.Count + " TaxCode read ok. ", lTotalPages, lTotalPages))
@@ -513,7 +509,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                     uriFilter = string.Format("?$filter=IsActive eq true&$top={0}&$skip={1}", pageSize, pageSize * (page - 1));
                     employees = employeeService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                     foreach (var oItem in employees.Items) retval.Add(oItem);
-                    if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting employees from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page - 1), lTotalPages, page - 1))
+                    if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting employees from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page), lTotalPages, page))
                         return null;
                 }
                 if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Completed, "Getting employees from AccountRight ...", retval.Count + " Employees read ok. ", lTotalPages, lTotalPages))
@@ -555,7 +551,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                     uriFilter = string.Format("?$filter=IsActive eq true&$top={0}&$skip={1}", pageSize, pageSize * (page - 1));
                     suppliers = supplierService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                     foreach (var oItem in suppliers.Items) retval.Add(oItem);
-                    if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting suppliers from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page - 1), lTotalPages, page - 1))
+                    if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting suppliers from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page), lTotalPages, page))
                         return null;
                 }
                 if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Completed, "Getting suppliers from AccountRight ...", retval.Count + " Suppliers read ok. ", lTotalPages, lTotalPages))
@@ -622,7 +618,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 uriFilter = string.Format("$top={0}&$skip={1}", pageSize, pageSize * (page-1));
                 linkedAccounts = taxCodeService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 foreach (var oItem in linkedAccounts.Items) retval.Add(oItem);
-                if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting linked accounts from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page-1), lTotalPages, page-1))
+                if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting linked accounts from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page), lTotalPages, page))
                     return null;
             }
             if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Completed, "Getting linked accounts from AccountRight ...", retval.Count + " LinkedAccount read ok. ", lTotalPages, lTotalPages))
@@ -787,7 +783,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                     uriFilter = string.Format("$top={0}&$skip={1}", pageSize, pageSize * (page - 1));
                     orders = purchaseOrderService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                     foreach (var oItem in orders.Items) retval.Add(oItem);
-                    if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting purchase orders from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page - 1), lTotalPages, page - 1))
+                    if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting purchase orders from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page), lTotalPages, page))
                         return null;
                 }
                 if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Completed, "Getting purchase orders from AccountRight ...", retval.Count + " bills read ok. ", lTotalPages, lTotalPages))
@@ -827,7 +823,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                     uriFilter = string.Format("$top={0}&$skip={1}", pageSize, pageSize * (page - 1));
                     bills = purchaseOrderService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                     foreach (var oItem in bills.Items) retval.Add(oItem);
-                    if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting bills from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page - 1), lTotalPages, page - 1))
+                    if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting bills from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page), lTotalPages, page))
                         return null;
                 }
                 if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Completed, "Getting bills from AccountRight ...", retval.Count + " bills read ok. ", lTotalPages, lTotalPages))
@@ -871,7 +867,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                     uriFilter = string.Format("{0}&{1}", FilterString, uriFilter);
                     orders = itemPurchaseOrderService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                     foreach (var oItem in orders.Items) retval.Add(oItem);
-                    if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting orders from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page - 1), lTotalPages, page - 1))
+                    if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting orders from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page), lTotalPages, page))
                         return null;
                 }
                 if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Completed, "Getting orders from AccountRight ...", retval.Count + " orders read ok. ", lTotalPages, lTotalPages))
@@ -943,7 +939,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                     uriFilter = string.Format("{0}&{1}", FilterString, uriFilter);
                     bills = itemBillService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                     foreach (var oItem in bills.Items) retval.Add(oItem);
-                    if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting bills from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page - 1), lTotalPages, page - 1))
+                    if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting bills from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page), lTotalPages, page))
                         return null;
                 }
                 if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Completed, "Getting bills from AccountRight ...", retval.Count + " orders read ok. ", lTotalPages, lTotalPages))
@@ -1125,16 +1121,16 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             try
             {
                 strFromDateString = DateTimeFuncs.FormatDateTimeToODataDateString(FromDate);
-                // The upper bound is ToDate plus one day with 'le', so records on ToDate are
+                // The upper bound is ToDate plus one day with 'lt', so records on ToDate are
                 // included whatever time they carry. For example, ToDate 5 March gives a bound of
-                // 6 March; this also takes in records stamped exactly at midnight on 6 March.
+                // 6 March, which leaves out records stamped exactly at midnight on 6 March.
                 strToDateString = DateTimeFuncs.FormatDateTimeToODataDateString(ToDate.AddDays(1));
                 InvoiceService invoiceService = new InvoiceService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService);
                 const int pageSize = 500;
                 uriDateFilter = string.Format("$top={0}&$skip={1}", pageSize, 0);
                 if (EmployeeUID==Guid.Empty)
-                    uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date le datetime'{1}'&{2}", strFromDateString, strToDateString, uriDateFilter);
-                else uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date le datetime'{1}' and Salesperson/UID eq guid'{2}'&{3}", strFromDateString, strToDateString, EmployeeUID, uriDateFilter);
+                    uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date lt datetime'{1}'&{2}", strFromDateString, strToDateString, uriDateFilter);
+                else uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date lt datetime'{1}' and Salesperson/UID eq guid'{2}'&{3}", strFromDateString, strToDateString, EmployeeUID, uriDateFilter);
                 PagedCollection<Invoice> invoices = invoiceService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 // Calculate the total pages
                 if (invoices.Count == null) return retval;
@@ -1147,11 +1143,11 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 {
                     uriDateFilter = string.Format("$top={0}&$skip={1}", pageSize, pageSize * (page - 1));
                     if (EmployeeUID == Guid.Empty)
-                        uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date le datetime'{1}'&{2}", strFromDateString, strToDateString, uriDateFilter);
-                    else uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date le datetime'{1}' and Salesperson/UID eq guid'{2}'&{3}", strFromDateString, strToDateString, EmployeeUID, uriDateFilter);
+                        uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date lt datetime'{1}'&{2}", strFromDateString, strToDateString, uriDateFilter);
+                    else uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date lt datetime'{1}' and Salesperson/UID eq guid'{2}'&{3}", strFromDateString, strToDateString, EmployeeUID, uriDateFilter);
                     invoices = invoiceService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                     foreach (var oItem in invoices.Items) retval.Add(oItem);
-                    if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting invoices from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page - 1), lTotalPages, page - 1))
+                    if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting invoices from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page), lTotalPages, page))
                         return null;
                 }
                 if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Completed, "Getting invoices from AccountRight ...", retval.Count + " invoices read ok. ", lTotalPages, lTotalPages))
@@ -1260,7 +1256,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 CustomerPaymentService customerPaymentService = new CustomerPaymentService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService);
                 const int pageSize = 500;
                 uriDateFilter = string.Format("$top={0}&$skip={1}", pageSize, 0);
-                uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date le datetime'{1}'&{2}", strFromDateString, strToDateString, uriDateFilter);
+                uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date lt datetime'{1}'&{2}", strFromDateString, strToDateString, uriDateFilter);
                 PagedCollection<CustomerPayment> invoices = customerPaymentService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 // Calculate the total pages
                 if (invoices.Count == null) return retval;
@@ -1272,10 +1268,10 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 for (int page = 2; page <= lTotalPages; page++)
                 {
                     uriDateFilter = string.Format("$top={0}&$skip={1}", pageSize, pageSize * (page - 1));
-                    uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date le datetime'{1}'&{2}", strFromDateString, strToDateString, uriDateFilter);
+                    uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date lt datetime'{1}'&{2}", strFromDateString, strToDateString, uriDateFilter);
                     invoices = customerPaymentService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                     foreach (var oItem in invoices.Items) retval.Add(oItem);
-                    if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting CustomerPayments from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page - 1), lTotalPages, page - 1))
+                    if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting CustomerPayments from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page), lTotalPages, page))
                         return null;
                 }
                 if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Completed, "Getting CustomerPayments from AccountRight ...", retval.Count + " CustomerPayments read ok. ", lTotalPages, lTotalPages))

@@ -35,8 +35,8 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
 
         public static void LogError(string message)
         {
-            // AppendText creates the file if missing but not the EvnoTia\ARScan folders, so a
-            // missing folder throws here before the try block.
+            // AppendText creates the file if missing but not its folders, so they are made first.
+            Directory.CreateDirectory(Path.GetDirectoryName(GetLogFileName()));
             StreamWriter sw = File.AppendText(GetLogFileName());
 
             try

@@ -58,6 +58,7 @@ namespace AccountRightDBLib.Tests
         public void AFailedReadIsLoggedWithItsDate()
         {
             string logFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "EvnoTia", "ARScan", "ARScanLog.txt");
+            if (Directory.Exists(Path.GetDirectoryName(logFile))) Directory.Delete(Path.GetDirectoryName(logFile), true);
             AccountRightDBGlobals.MyCompanyFile = new CompanyFile { Uri = new Uri("http://127.0.0.1:1/accountright/unreachable") };
             AccountRightDBGlobals.MyCompanyFileCredentials = new CompanyFileCredentials("Administrator", "");
             Assert.Empty(db.GetEmployees());

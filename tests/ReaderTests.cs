@@ -58,7 +58,7 @@ namespace AccountRightDBLib.Tests
         }
 
         [Fact]
-        public void InvoicesInADateRangeIncludeTheToDayAndMayBeOneSalespersons()
+        public void InvoicesInADateRangeIncludeTheToDayNotTheNextMidnightAndMayBeOneSalespersons()
         {
             DateTime from = new DateTime(2024, 2, 1), to = new DateTime(2024, 3, 5);
             Assert.Equal(new[] { "00000102", "00000103", "00000105" }, db.GetInvoices(Guid.Empty, from, to).Select(i => i.Number).OrderBy(n => n));
@@ -66,7 +66,7 @@ namespace AccountRightDBLib.Tests
         }
 
         [Fact]
-        public void CustomerPaymentsInADateRange()
+        public void CustomerPaymentsInADateRangeLeaveOutTheNextMidnight()
         {
             Assert.Equal(new DateTime(2024, 3, 5, 10, 0, 0), db.GetCustomerPayments(new DateTime(2024, 3, 1), new DateTime(2024, 3, 5)).Single().Date);
         }
@@ -100,7 +100,7 @@ namespace AccountRightDBLib.Tests
             db.HandleItemsReceived += page => events.Add("Page of " + page.Items.Length);
             db.ReportProgress += p => events.Add(p.Status + " " + p.Max + "/" + p.Pos);
             Assert.Equal(Enumerable.Range(1, 1001).Select(n => "N" + n), db.GetItems().Select(i => i.Number));
-            Assert.Equal("Started 1/0, Page of 1000, Progress 2/1, Page of 1, Progress 2/1, Completed 2/2", string.Join(", ", events));
+            Assert.Equal("Started 1/0, Page of 1000, Progress 2/1, Page of 1, Progress 2/2, Completed 2/2", string.Join(", ", events));
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the AccountRight API server: reads the $filter option, clauses joined by " and ",
-// each "Field op literal" with op eq, ge or le, and the field possibly a path such as
+// each "Field op literal" with op eq, ge or lt, and the field possibly a path such as
 // Salesperson/UID. A filter it can't read throws FormatException.
 using System;
 using System.Collections.Generic;
@@ -34,7 +34,7 @@ namespace AccountRightApiServer
             {
                 case "eq": test = c => c == 0; break;
                 case "ge": test = c => c >= 0; break;
-                case "le": test = c => c <= 0; break;
+                case "lt": test = c => c < 0; break;
                 default: throw new FormatException("Unknown operator '" + op + "'");
             }
             string[] path = field.Split('/');
