@@ -62,12 +62,12 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
         public event GeneralErrorEventHandlerAccountRightDB HandleAccountRightDBGeneralError = delegate(System.Exception e) { };
 
         /// <summary>
-        /// Reports an error through progress and then through the general error event. It reads
-        /// ex.InnerException.Message, so it expects the exception to carry an inner exception.
+        /// Reports an error through progress and then through the general error event. The progress
+        /// message is the inner exception's, or the exception's own when it has no inner one.
         /// </summary>
         void OnAccountRightDBGeneralError(System.Exception ex)
         {
-            ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Error, "AccountRight Exception ...", ex.InnerException.Message, 1, 1);
+            ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Error, "AccountRight Exception ...", (ex.InnerException ?? ex).Message, 1, 1);
             HandleAccountRightDBGeneralError(ex);
         }
 

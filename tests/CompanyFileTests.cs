@@ -44,13 +44,16 @@ namespace AccountRightDBLib.Tests
         }
 
         [Fact]
-        public void OpeningNeedsTheRightPassword()
+        public void OpeningNeedsAChosenFileAndTheRightPassword()
         {
             Open();
             Assert.Equal("Clearwater Hardware Pty Ltd", AccountRightDBGlobals.MyCompanyDetails.Name);
             AccountRightDBGlobals.MyARDBPassword = "wrong";
             Assert.False(db.CheckCompanyFileConnection());
             Assert.Single(errors);
+            AccountRightDBGlobals.MyCompanyFile = null;
+            Assert.False(db.CheckCompanyFileConnection());
+            Assert.Equal(2, errors.Count);
         }
 
         [Fact]
