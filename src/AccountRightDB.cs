@@ -518,9 +518,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             }
             catch(Exception ex)
             {
-                // The log text reads ex.InnerException.Message, so an exception without an inner
-                // exception throws again from inside this catch block.
-                AccountRightDBErrorLog.LogError("Error in GetEmployees: " + ex.Message + "  " + ex.InnerException.Message);
+                AccountRightDBErrorLog.LogError("Error in GetEmployees: " + ex.Message + "  " + ex.InnerException?.Message);
             }
             return retval;
         }
@@ -560,7 +558,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             }
             catch(Exception ex)
             {
-                AccountRightDBErrorLog.LogError("Error in GetSuppliers: " + ex.Message + "  " + ex.InnerException.Message);
+                AccountRightDBErrorLog.LogError("Error in GetSuppliers: " + ex.Message + "  " + ex.InnerException?.Message);
             }
             return retval;
         }
@@ -792,7 +790,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             }
             catch(Exception ex)
             {
-                AccountRightDBErrorLog.LogError("Error in GetPurchaseOrders: " + ex.Message + "  " + ex.InnerException.Message);
+                AccountRightDBErrorLog.LogError("Error in GetPurchaseOrders: " + ex.Message + "  " + ex.InnerException?.Message);
             }
             return retval;
         }
@@ -832,7 +830,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             }
             catch(Exception ex)
             {
-                AccountRightDBErrorLog.LogError("Error in GetPurchaseBills: " + ex.Message + "  " + ex.InnerException.Message);
+                AccountRightDBErrorLog.LogError("Error in GetPurchaseBills: " + ex.Message + "  " + ex.InnerException?.Message);
             }
             return retval;
         }
@@ -876,7 +874,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             }
             catch(Exception ex)
             {
-                AccountRightDBErrorLog.LogError("Error in GetItemPurchaseOrders: " + ex.Message + "  " + ex.InnerException.Message);
+                AccountRightDBErrorLog.LogError("Error in GetItemPurchaseOrders: " + ex.Message + "  " + ex.InnerException?.Message);
             }
             return retval;
         }
@@ -948,7 +946,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             }
             catch(Exception ex)
             {
-                AccountRightDBErrorLog.LogError("Error in GetItemBills: " + ex.Message + "  " + ex.InnerException.Message);
+                AccountRightDBErrorLog.LogError("Error in GetItemBills: " + ex.Message + "  " + ex.InnerException?.Message);
             }
             return retval;
         }
@@ -1156,7 +1154,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             }
             catch (Exception ex)
             {
-                AccountRightDBErrorLog.LogError("Error in GetInvoices: " + ex.Message + "  " + ex.InnerException.Message);
+                AccountRightDBErrorLog.LogError("Error in GetInvoices: " + ex.Message + "  " + ex.InnerException?.Message);
             }
             return retval;
         }
@@ -1280,7 +1278,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             }
             catch (Exception ex)
             {
-                AccountRightDBErrorLog.LogError("Error in GetCustomerPayments: " + ex.Message + "  " + ex.InnerException.Message);
+                AccountRightDBErrorLog.LogError("Error in GetCustomerPayments: " + ex.Message + "  " + ex.InnerException?.Message);
             }
             return retval;
         }

@@ -63,6 +63,9 @@ namespace AccountRightDBLib.Tests
             AccountRightDBGlobals.MyCompanyFileCredentials = new CompanyFileCredentials("Administrator", "");
             Assert.Empty(db.GetEmployees());
             Assert.Matches(@"^\d\d/\d\d/\d\d \d\d:\d\d:\d\d: Error in GetEmployees: GET http://127.0.0.1:1/", File.ReadLines(logFile).Last());
+            AccountRightDBGlobals.MyCompanyFile = null;
+            Assert.Empty(db.GetSuppliers());
+            Assert.Contains(": Error in GetSuppliers: ", File.ReadLines(logFile).Last());
         }
     }
 }
