@@ -137,7 +137,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                     // Closes the progress display as Completed even on failure, so the caller's
                     // progress UI is not left open.
                     ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Completed, "Importing data from AccountRight ...", "Getting company details ...", 1, 1);
-                    MessageBox.Show("ARScan Error:\n\n" + ex.Message + "\n\n" + ex.InnerException.Message + "\n\nTry reselecting the company file using the 'Open' button", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                    MessageBox.Show("ARScan Error:\n\n" + ex.Message + "\n\n" + ex.InnerException?.Message + "\n\nTry reselecting the company file using the 'Open' button", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                     return false;
                 }
             }
@@ -200,7 +200,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             }
             catch (Exception ex)
             {
-                MessageBox.Show("ARScan. Error in Cloud Authorisation:\n\n" + ex.Message + "\n\n" + ex.InnerException.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                MessageBox.Show("ARScan. Error in Cloud Authorisation:\n\n" + ex.Message + "\n\n" + ex.InnerException?.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                 return false;
             }
         }
@@ -262,7 +262,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             }
             catch (Exception ex)
             {
-                MessageBox.Show("ARScan. Error:\n\n" + ex.Message + "\n\n" + ex.InnerException.Message + "\n\nTry reselecting the company file using the 'Open' button", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                MessageBox.Show("ARScan. Error:\n\n" + ex.Message + "\n\n" + ex.InnerException?.Message + "\n\nTry reselecting the company file using the 'Open' button", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                 return false;
             }
         }
