@@ -423,11 +423,11 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
         {
             List<MYOB.AccountRight.SDK.Contracts.Version2.Inventory.ItemPriceMatrix> retval = new List<ItemPriceMatrix>();
             int lTotalPages;
-            ItemPriceMatrixService ItemPriceMatrixService = new ItemPriceMatrixService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService);
+            ItemPriceMatrixService itemPriceMatrixService = new ItemPriceMatrixService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService);
             const int pageSize = 500;
             if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Started, "Getting item price matrix from AccountRight ...","", 1, 0)) return null;
             string uriFilter = string.Format("$top={0}&$skip={1}", pageSize, 0);
-            PagedCollection<ItemPriceMatrix> itemPriceMatrices = ItemPriceMatrixService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
+            PagedCollection<ItemPriceMatrix> itemPriceMatrices = itemPriceMatrixService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
             // Calculate the total pages
             if (itemPriceMatrices.Count == null) return retval;
             foreach (var oItem in itemPriceMatrices.Items) retval.Add(oItem);
@@ -438,7 +438,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             for (int page = 2; page <= lTotalPages; page++)
             {
                 uriFilter = string.Format("$top={0}&$skip={1}", pageSize, pageSize * (page-1));
-                itemPriceMatrices = ItemPriceMatrixService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
+                itemPriceMatrices = itemPriceMatrixService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 foreach (var oItem in itemPriceMatrices.Items) retval.Add(oItem);
                 if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting item price matrix from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page), lTotalPages, page))
                     return null;
@@ -456,11 +456,11 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
         {
             List<MYOB.AccountRight.SDK.Contracts.Version2.GeneralLedger.TaxCode> retval = new List<TaxCode>();
             int lTotalPages;
-            TaxCodeService TaxCodeService = new TaxCodeService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService);
+            TaxCodeService taxCodeService = new TaxCodeService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService);
             const int pageSize = 500;
             if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Started, "Getting tax codes from AccountRight ...","", 1, 0)) return null;
             string uriFilter = string.Format("$top={0}&$skip={1}", pageSize, 0);
-            PagedCollection<TaxCode> taxCodes = TaxCodeService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
+            PagedCollection<TaxCode> taxCodes = taxCodeService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
             // Calculate the total pages
             if (taxCodes.Count == null) return retval;
             foreach (var oItem in taxCodes.Items) retval.Add(oItem);
@@ -471,7 +471,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             for (int page = 2; page <= lTotalPages; page++)
             {
                 uriFilter = string.Format("$top={0}&$skip={1}", pageSize, pageSize * (page-1));
-                taxCodes = TaxCodeService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
+                taxCodes = taxCodeService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 foreach (var oItem in taxCodes.Items) retval.Add(oItem);
                 if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting tax codes from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page), lTotalPages, page))
                     return null;
@@ -599,11 +599,11 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
         {
             List<LinkedAccount> retval = new List<LinkedAccount>();
             int lTotalPages;
-            LinkedAccountService taxCodeService = new  LinkedAccountService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService);
+            LinkedAccountService linkedAccountService = new  LinkedAccountService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService);
             const int pageSize = 500;
             if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Started, "Getting linked accounts from AccountRight ...","", 1, 0)) return null;
             string uriFilter = string.Format("$top={0}&$skip={1}", pageSize, 0);
-            PagedCollection<LinkedAccount> linkedAccounts = taxCodeService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
+            PagedCollection<LinkedAccount> linkedAccounts = linkedAccountService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
             // Calculate the total pages
             if (linkedAccounts.Count == null) return retval;
             foreach (var oItem in linkedAccounts.Items) retval.Add(oItem);
@@ -614,7 +614,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             for (int page = 2; page <= lTotalPages; page++)
             {
                 uriFilter = string.Format("$top={0}&$skip={1}", pageSize, pageSize * (page-1));
-                linkedAccounts = taxCodeService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
+                linkedAccounts = linkedAccountService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 foreach (var oItem in linkedAccounts.Items) retval.Add(oItem);
                 if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting linked accounts from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page), lTotalPages, page))
                     return null;
@@ -631,9 +631,9 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
         /// </summary>
         public LinkedAccount GetLinkedAccountNameByDescription(string LinkedAccountDesc)
         {
-            LinkedAccountService taxCodeService = new LinkedAccountService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService);
+            LinkedAccountService linkedAccountService = new LinkedAccountService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService);
             string uriFilter = string.Format("$filter=Description eq '{0}'", (LinkedAccountDesc ?? "").Replace("'", "''"));
-            PagedCollection<LinkedAccount> linkedAccounts = taxCodeService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
+            PagedCollection<LinkedAccount> linkedAccounts = linkedAccountService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
             // A null count or an empty page yields null.
             if (linkedAccounts.Count == null) return null;
             return linkedAccounts.Items.FirstOrDefault();
@@ -802,13 +802,13 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
         {
             List<Bill> retval = new List<Bill>();
             int lTotalPages;
-            BillService purchaseOrderService = new BillService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService);
+            BillService billService = new BillService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService);
             const int pageSize = 500;
             if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Started, "Getting bills from AccountRight ...","", 1, 0)) return null;
             string uriFilter = string.Format("$top={0}&$skip={1}", pageSize, 0);
             try
             {
-                PagedCollection<Bill> bills = purchaseOrderService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
+                PagedCollection<Bill> bills = billService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 // Calculate the total pages
                 if (bills.Count == null) return retval;
                 foreach (var oItem in bills.Items) retval.Add(oItem);
@@ -819,7 +819,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 for (int page = 2; page <= lTotalPages; page++)
                 {
                     uriFilter = string.Format("$top={0}&$skip={1}", pageSize, pageSize * (page - 1));
-                    bills = purchaseOrderService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
+                    bills = billService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                     foreach (var oItem in bills.Items) retval.Add(oItem);
                     if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting bills from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page), lTotalPages, page))
                         return null;
@@ -1060,9 +1060,9 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
         {
             try
             {
-                TaxCodeService customerService = new TaxCodeService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService);
+                TaxCodeService taxCodeService = new TaxCodeService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService);
                 string uriFilter = string.Format("$filter=UID eq guid'{0}'", TaxCodeUID);
-                PagedCollection<TaxCode> taxCodes = customerService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
+                PagedCollection<TaxCode> taxCodes = taxCodeService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 if (taxCodes.Count == null) return null;
                 return taxCodes.Items.FirstOrDefault();
             }
@@ -1085,11 +1085,11 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
         {
             try
             {
-                EmployeeService customerService = new EmployeeService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService);
+                EmployeeService employeeService = new EmployeeService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService);
                 string uriFilter = string.Format("$filter=UID eq guid'{0}'", EmployeeUID);
-                PagedCollection<Employee> Employees = customerService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
-                if (Employees.Count == null) return null;
-                return Employees.Items.FirstOrDefault();
+                PagedCollection<Employee> employees = employeeService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
+                if (employees.Count == null) return null;
+                return employees.Items.FirstOrDefault();
             }
             catch (ApiCommunicationException ex)
             {
@@ -1255,11 +1255,11 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 const int pageSize = 500;
                 uriDateFilter = string.Format("$top={0}&$skip={1}", pageSize, 0);
                 uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date lt datetime'{1}'&{2}", strFromDateString, strToDateString, uriDateFilter);
-                PagedCollection<CustomerPayment> invoices = customerPaymentService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
+                PagedCollection<CustomerPayment> customerPayments = customerPaymentService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 // Calculate the total pages
-                if (invoices.Count == null) return retval;
-                foreach (var oItem in invoices.Items) retval.Add(oItem);
-                lTotalPages = (int)Math.Ceiling(invoices.Count.Value / (double)pageSize);
+                if (customerPayments.Count == null) return retval;
+                foreach (var oItem in customerPayments.Items) retval.Add(oItem);
+                lTotalPages = (int)Math.Ceiling(customerPayments.Count.Value / (double)pageSize);
                 if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting CustomerPayments from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, 1), lTotalPages, 1))
                     return null;
                 // Loop through the pages
@@ -1267,8 +1267,8 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 {
                     uriDateFilter = string.Format("$top={0}&$skip={1}", pageSize, pageSize * (page - 1));
                     uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date lt datetime'{1}'&{2}", strFromDateString, strToDateString, uriDateFilter);
-                    invoices = customerPaymentService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
-                    foreach (var oItem in invoices.Items) retval.Add(oItem);
+                    customerPayments = customerPaymentService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
+                    foreach (var oItem in customerPayments.Items) retval.Add(oItem);
                     if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting CustomerPayments from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page), lTotalPages, page))
                         return null;
                 }
