@@ -1112,7 +1112,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             List<Invoice> retval = new List<Invoice>();
             int lTotalPages;
             string uriFilter;
-            string uriDateFilter;
+            string uriPageFilter;
             string strFromDateString;
             string strToDateString;
 
@@ -1125,10 +1125,10 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 strToDateString = DateTimeFuncs.FormatDateTimeToODataDateString(ToDate.AddDays(1));
                 InvoiceService invoiceService = new InvoiceService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService);
                 const int pageSize = 500;
-                uriDateFilter = string.Format("$top={0}&$skip={1}", pageSize, 0);
+                uriPageFilter = string.Format("$top={0}&$skip={1}", pageSize, 0);
                 if (EmployeeUID==Guid.Empty)
-                    uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date lt datetime'{1}'&{2}", strFromDateString, strToDateString, uriDateFilter);
-                else uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date lt datetime'{1}' and Salesperson/UID eq guid'{2}'&{3}", strFromDateString, strToDateString, EmployeeUID, uriDateFilter);
+                    uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date lt datetime'{1}'&{2}", strFromDateString, strToDateString, uriPageFilter);
+                else uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date lt datetime'{1}' and Salesperson/UID eq guid'{2}'&{3}", strFromDateString, strToDateString, EmployeeUID, uriPageFilter);
                 PagedCollection<Invoice> invoices = invoiceService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 // Calculate the total pages
                 if (invoices.Count == null) return retval;
@@ -1139,10 +1139,10 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 // Loop through the pages
                 for (int page = 2; page <= lTotalPages; page++)
                 {
-                    uriDateFilter = string.Format("$top={0}&$skip={1}", pageSize, pageSize * (page - 1));
+                    uriPageFilter = string.Format("$top={0}&$skip={1}", pageSize, pageSize * (page - 1));
                     if (EmployeeUID == Guid.Empty)
-                        uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date lt datetime'{1}'&{2}", strFromDateString, strToDateString, uriDateFilter);
-                    else uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date lt datetime'{1}' and Salesperson/UID eq guid'{2}'&{3}", strFromDateString, strToDateString, EmployeeUID, uriDateFilter);
+                        uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date lt datetime'{1}'&{2}", strFromDateString, strToDateString, uriPageFilter);
+                    else uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date lt datetime'{1}' and Salesperson/UID eq guid'{2}'&{3}", strFromDateString, strToDateString, EmployeeUID, uriPageFilter);
                     invoices = invoiceService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                     foreach (var oItem in invoices.Items) retval.Add(oItem);
                     if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting invoices from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page), lTotalPages, page))
@@ -1243,7 +1243,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             List<CustomerPayment> retval = new List<CustomerPayment>();
             int lTotalPages;
             string uriFilter;
-            string uriDateFilter;
+            string uriPageFilter;
             string strFromDateString;
             string strToDateString;
 
@@ -1253,8 +1253,8 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 strToDateString = DateTimeFuncs.FormatDateTimeToODataDateString(ToDate.AddDays(1));
                 CustomerPaymentService customerPaymentService = new CustomerPaymentService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService);
                 const int pageSize = 500;
-                uriDateFilter = string.Format("$top={0}&$skip={1}", pageSize, 0);
-                uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date lt datetime'{1}'&{2}", strFromDateString, strToDateString, uriDateFilter);
+                uriPageFilter = string.Format("$top={0}&$skip={1}", pageSize, 0);
+                uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date lt datetime'{1}'&{2}", strFromDateString, strToDateString, uriPageFilter);
                 PagedCollection<CustomerPayment> customerPayments = customerPaymentService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                 // Calculate the total pages
                 if (customerPayments.Count == null) return retval;
@@ -1265,8 +1265,8 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 // Loop through the pages
                 for (int page = 2; page <= lTotalPages; page++)
                 {
-                    uriDateFilter = string.Format("$top={0}&$skip={1}", pageSize, pageSize * (page - 1));
-                    uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date lt datetime'{1}'&{2}", strFromDateString, strToDateString, uriDateFilter);
+                    uriPageFilter = string.Format("$top={0}&$skip={1}", pageSize, pageSize * (page - 1));
+                    uriFilter = string.Format("$filter=Date ge datetime'{0}' and Date lt datetime'{1}'&{2}", strFromDateString, strToDateString, uriPageFilter);
                     customerPayments = customerPaymentService.GetRange(AccountRightDBGlobals.MyCompanyFile, uriFilter, AccountRightDBGlobals.MyCompanyFileCredentials, null);
                     foreach (var oItem in customerPayments.Items) retval.Add(oItem);
                     if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Progress, "Getting CustomerPayments from AccountRight ...", GenFuncsPC.GetPercentageString(lTotalPages, page), lTotalPages, page))
