@@ -115,7 +115,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 AccountRightDBGlobals.MyAPIConfiguration = new ApiConfiguration(
                   AccountRightDB.DeveloperKey,
                   AccountRightDB.DeveloperSecret,
-                  "http://desktop",
+                  AccountRightDBUtils.RedirectUrl,
                   "https://api.myob.com/accountright",
                   true);
 
@@ -181,7 +181,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                 AccountRightDBGlobals.MyAPIConfiguration = new ApiConfiguration(
                 DeveloperKey,
                 DeveloperSecret,
-                "http://desktop",
+                AccountRightDBUtils.RedirectUrl,
                 "https://api.myob.com/accountright",
                 true);
                 AccountRightDBGlobals.MyOAuthKeyService = new OAuthKeyService();
@@ -229,7 +229,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
                     // Local and network libraries use an API configuration with only a base
                     // address and a service without OAuth. The port and path are fixed to
                     // 8080/accountright.
-                    AccountRightDBGlobals.MyAPIConfiguration = new ApiConfiguration("http://localhost:8080/accountright");
+                    AccountRightDBGlobals.MyAPIConfiguration = new ApiConfiguration(AccountRightDBUtils.LocalApiUrl);
                     var companyFileService = new CompanyFileService(AccountRightDBGlobals.MyAPIConfiguration);
                     companyFileService.GetRange(OnGetCompanyFilesComplete, OnGetCompanyFilesError);
                 }
