@@ -355,7 +355,7 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             JobService jobService = new JobService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService);
             const int pageSize = 500;
             if (ReportProgressAndCheckCancel(BLProgressEventArgs.enumProgressStatus.Started, "Getting jobs from AccountRight ...","", 1, 0)) return null;
-            string uriFilter = "";
+            string uriFilter;
             if (!NotIsHeader)
                 uriFilter = string.Format("?$filter=IsActive eq true&$top={0}&$skip={1}", pageSize, 0);
             else uriFilter = string.Format("?$filter=IsActive eq true and IsHeader eq false&$top={0}&$skip={1}", pageSize, 0);
@@ -885,13 +885,11 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
         /// </summary>
         public bool UpdateItemPurchaseOrder(ItemPurchaseOrder itemPurchaseOrder)
         {
-            Guid guid = Guid.Empty;
             try
             {
-                Uri uri;
-                uri = new Uri(new ItemPurchaseOrderService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService).
+                Uri uri = new Uri(new ItemPurchaseOrderService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService).
                             Update(AccountRightDBGlobals.MyCompanyFile, itemPurchaseOrder, AccountRightDBGlobals.MyCompanyFileCredentials));
-                guid = new Guid(uri.Segments[uri.Segments.Length - 1]);
+                Guid guid = new Guid(uri.Segments[uri.Segments.Length - 1]);
                 if (guid == itemPurchaseOrder.UID) return true;
                 else return false;
             }
@@ -956,12 +954,11 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
         /// </summary>
         public bool UpdateItemBill(ItemBill itemBill)
         {
-            Guid guid = Guid.Empty;
             try
             {
                 Uri uri = new Uri(new ItemBillService(AccountRightDBGlobals.MyAPIConfiguration, null, AccountRightDBGlobals.MyOAuthKeyService).
                             Update(AccountRightDBGlobals.MyCompanyFile, itemBill, AccountRightDBGlobals.MyCompanyFileCredentials));
-                guid = new Guid(uri.Segments[uri.Segments.Length - 1]);
+                Guid guid = new Guid(uri.Segments[uri.Segments.Length - 1]);
                 if (guid == itemBill.UID) return true;
                 else return false;
             }
