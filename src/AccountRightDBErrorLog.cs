@@ -88,9 +88,8 @@ namespace EvnoTia.ARScan.Data.AccountRightDBLib
             }
 
             //delete the log file
-            DialogResult MyResult;
             // Button2 makes No the default, so pressing Enter keeps the log.
-            MyResult = MessageBox.Show("Are you sure you want to delete the error log?", "Question",
+            DialogResult MyResult = MessageBox.Show("Are you sure you want to delete the error log?", "Question",
                 MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
 
             if (MyResult == DialogResult.No)
